@@ -1,0 +1,209 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+using System.Reflection;
+using FTIL.Zeus.AssetFactory;
+using FTIL.Zeus.MarketFactory;
+using FTIL.Zeus.ExtraClasses;
+using Ciloci.Flee;
+
+using System.Windows;
+namespace AlertsSystem
+{
+    //delegate function for ReportSummary update firing
+    public delegate void NewUpdateRecived(object  objAlertType, bool result);
+    public class FilterClassUtility
+    {
+        public static event NewUpdateRecived newFilterResultEvent;
+        static IDictionary dictMarketData;
+
+
+        static string  strCondition;
+        public static string FilterCondition { get => strCondition; set => strCondition = value; }
+
+        /// <summary>
+        /// Evaluates the filter condition against the first market data item
+        /// and fires the new filter result event with the result
+        /// </summary>
+        /// <param name="objmarketData"></param>
+        public static void CheckCondition(object[] objmarketData)
+        {
+            object objMarketData = objmarketData[0];
+
+            if (FilterCondition != null)
+            {
+                if (AlertsSystem.FilterClassUtility.newFilterResultEvent != null)
+                {
+                    bool bResult= false;
+                    bResult = EvaluateCondition(objMarketData);
+                    AlertsSystem.FilterClassUtility.newFilterResultEvent(objMarketData, bResult);
+                   
+
+                }
+
+
+            }
+        }
+
+
+
+        /// <summary>
+        /// Returns the asset number for the given asset descriptor and exchange number
+        /// </summary>
+        /// <param name="strAssetName"></param>
+        /// <param name="ExchangeNo"></param>
+        
+        public static int GetAssetno(string strAssetName,int ExchangeNo)
+        {
+                vw_assetmaster_DBS_zeus _vwzeusAsset = new vw_assetmaster_DBS_zeus();   //creating assetmaster objects
+
+                _vwzeusAsset.AddParam(vw_assetmaster_DBS_zeus.enumColumns.AssetDescriptor, clsEnum.enumExpression.EqualTo, strAssetName);
+                _vwzeusAsset.AddParam(vw_assetmaster_DBS_zeus.enumColumns.ExchangeNo, clsEnum.enumExpression.EqualTo, ExchangeNo);
+                // Get Asset Number with Exchange number and asset desctriptor
+                int intAssetNo = _vwzeusAsset.getFilteredFactory()[0].AssetNo;
+
+                return intAssetNo;
+
+        }
+        private static bool EvaluateCondition(object MarketUpdate)
+        {
+            try { 
+             
+                object objAssetMaster = MarketUpdate.GetType().GetProperty("vw_assetmaster_DBS_zeus").GetValue(MarketUpdate, null);
+
+                string intcurrentAssetNo = objAssetMaster.GetType().GetProperty("AssetDescriptor").GetValue(objAssetMaster, null).ToString();
+
+
+               string strText = FilterCondition;
+                string[] strConditionPart1 = strText.Split('~');
+                string strActualCondition = "";
+               
+                for (int intcounter = 0; intcounter < strConditionPart1.Length; intcounter++)
+                {
+                    string strSubCondition = strConditionPart1[intcounter];
+                    string[] strconditionProp = strSubCondition.Split('{', '}');
+
+                    if (strconditionProp.Length > 1)
+                    {
+                        string strAssetno = strconditionProp[1].Trim();
+                        if (intcurrentAssetNo.Trim() == strAssetno)
+                        {
+                            if (clsAlert.DictAsset.ContainsKey(strAssetno))
+                            {
+
+                                object oData = MarketUpdate;
+                                if (oData != null)
+                                {
+                                    string strPropArr = strconditionProp[0].Replace('#', ' ').Trim();
+                                    string[] strChildArr = strPropArr.Split('.');
+                                    object refValue = oData;
+                                    for (int index = 0; index < strChildArr.Length; index++)
+                                    {
+                                        if (strChildArr[index].Contains("["))
+                                        {
+                                            string PropArrName = strChildArr[index].Remove(strChildArr[index].IndexOf("["));
+                                            object objPropArr = refValue.GetType().GetProperty(PropArrName).GetValue(refValue, null);
+                                            PropertyInfo oopobj = refValue.GetType().GetProperty(PropArrName);
+                                            object[] arroopobjlst = { 0 };
+                                            refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arroopobjlst);
+                                        }
+                                        else
+                                        {
+                                            refValue = GetPropertyValue(strChildArr[index], refValue);
+                                            if (refValue == null)
+                                                return false;
+
+                                        }
+
+
+
+                                    }
+                                    strActualCondition = strActualCondition + refValue.ToString(); 
+                                }
+
+                                else
+                                {
+                                    return false;
+
+                                }
+                              
+                            }
+                        }
+
+                    }
+                    else
+                    {
+
+                        if (strConditionPart1[intcounter].Trim().StartsWith("#") && strConditionPart1[intcounter].Trim().EndsWith("#"))
+                        {
+
+                            string strPropArr = strConditionPart1[intcounter].Replace('#', ' ');
+                            string[] strChildArr = strPropArr.Split('.');
+                            object refValue = MarketUpdate;
+                            for (int index = 0; index < strChildArr.Length; index++)
+                            {
+                                if (strChildArr[index].Contains("["))
+                                {
+                                    string PropArrName = strChildArr[index].Remove(strChildArr[index].IndexOf("["));
+                                    object objPropArr = refValue.GetType().GetProperty(PropArrName.Trim()).GetValue(refValue, null);
+                                    PropertyInfo oopobj = refValue.GetType().GetProperty(PropArrName.Trim());
+                                    object[] arroopobjlst = { 0 };
+                                    if (Convert.ToInt32(objPropArr.GetType().GetProperty("Count").GetValue(objPropArr, null)) > 0)
+                                        refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arroopobjlst);
+                                }
+                                else
+                                {
+                                    refValue = GetPropertyValue(strChildArr[index].Trim(), refValue);
+                                    if (refValue == null)
+                                        return false;
+
+                                }
+                            }
+                            if (refValue != null)
+                            {
+                                if (refValue.GetType() == typeof(string))
+                                    strActualCondition = strActualCondition + "\"" + refValue.ToString() + "\"";
+                                else
+                                {
+                                    strActualCondition = strActualCondition + refValue.ToString();
+
+                                }
+                            }
+
+                        }
+                        else
+                        {
+                            strActualCondition = strActualCondition + strConditionPart1[intcounter];
+                        }
+
+                    }
+
+                }
+                ExpressionContext oMyContext = new ExpressionContext();
+
+                IGenericExpression<bool> e = ExpressionFactory.CreateGeneric<bool>(strActualCondition, oMyContext);
+
+                bool result = e.Evaluate();
+
+                return result;
+            }
+            catch
+            {
+                return false;
+
+            }
+
+        }
+
+        private static object GetPropertyValue(string name, object obj)
+        {
+            if (obj.GetType().GetProperty(name) != null)
+                return obj.GetType().GetProperty(name).GetValue(obj, null);
+
+            return null;
+        }
+    }
+}
