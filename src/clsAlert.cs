@@ -9,7 +9,7 @@ using RENBEMEX.Zeus.MarketFactory;
 using RENBEMEX.Zeus.AssetFactory;
 using System.Windows;
 using System.Reflection;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 
 namespace AlertsSystem
 {
@@ -477,7 +477,7 @@ namespace AlertsSystem
 
 
                 ExpressionContext context = new ExpressionContext();
-                IGenericExpression<bool> e = ExpressionFactory.CreateGeneric<bool>(expressioncondition, context);
+                IGenericExpression<bool> e = context.CompileGeneric<bool>(expressioncondition);
 
                 try
                 {

@@ -4,9 +4,7 @@ namespace AlertsSystem
 {
     public delegate void delAddOc();
 
-    public delegate void delFireAlert(object objAlertType, object ObjData, object alert);
 
-    public delegate void delGridLevelAlert(object ObjData, object objCustomisationKey, Alerts objalerts, int Gridcounter);
 
     /// <summary>
     /// this is base class for all the alerts

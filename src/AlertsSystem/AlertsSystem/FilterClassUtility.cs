@@ -5,10 +5,10 @@ using System.Linq;
 using System.Xml.Linq;
 
 using System.Reflection;
-using FTIL.Zeus.AssetFactory;
-using FTIL.Zeus.MarketFactory;
-using FTIL.Zeus.ExtraClasses;
-using Ciloci.Flee;
+using RENBEMEX.Zeus.AssetFactory;
+using RENBEMEX.Zeus.MarketFactory;
+using RENBEMEX.Zeus.ExtraClasses;
+using Flee.PublicTypes;
 
 using System.Windows;
 namespace AlertsSystem
@@ -60,8 +60,8 @@ namespace AlertsSystem
         {
                 vw_assetmaster_DBS_zeus _vwzeusAsset = new vw_assetmaster_DBS_zeus();   //creating assetmaster objects
 
-                _vwzeusAsset.AddParam(vw_assetmaster_DBS_zeus.enumColumns.AssetDescriptor, clsEnum.enumExpression.EqualTo, strAssetName);
-                _vwzeusAsset.AddParam(vw_assetmaster_DBS_zeus.enumColumns.ExchangeNo, clsEnum.enumExpression.EqualTo, ExchangeNo);
+                _vwzeusAsset.AddParam(vw_assetmaster_DBS_zeus.enumColumns.AssetDescriptor, clsEnum.enumExpression.Equal, strAssetName);
+                _vwzeusAsset.AddParam(vw_assetmaster_DBS_zeus.enumColumns.Exchange, clsEnum.enumExpression.Equal, ExchangeNo);
                 // Get Asset Number with Exchange number and asset desctriptor
                 int intAssetNo = _vwzeusAsset.getFilteredFactory()[0].AssetNo;
 
@@ -184,7 +184,7 @@ namespace AlertsSystem
                 }
                 ExpressionContext oMyContext = new ExpressionContext();
 
-                IGenericExpression<bool> e = ExpressionFactory.CreateGeneric<bool>(strActualCondition, oMyContext);
+                IGenericExpression<bool> e = oMyContext.CompileGeneric<bool>(strActualCondition);
 
                 bool result = e.Evaluate();
 
