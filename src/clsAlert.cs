@@ -126,62 +126,100 @@ namespace AlertsSystem
 
                 for (int i = 0; i < alertss.Count(); i++)
                 {
-                    var specificationid = alertss.ElementAt(i);
-                    string strspecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString();
-                    var x = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
-                    if (x.Count() > 0)
+                    try
                     {
-                        var element = x.ElementAt(0);
-
-
-                        //****code to map asset and corresponding alerts with associated detail into Dict Array
-
-                        string strasset = element.Attribute("Asset").Value.ToString();
-
-                        string strprofile = element.Attribute("Profile").Value.ToString();
-                        string[] profile = null;
-                        if (strprofile != "".Trim())
+                        var specificationid = alertss.ElementAt(i);
+                        string strspecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString();
+                        var x = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
+                        if (x.Count() > 0)
                         {
-                            profile = element.Attribute("Profile").Value.ToString().Split('|');
-                        }
+                            var element = x.ElementAt(0);
 
-                        if (strasset == "ALL")
-                        {
-                            for (int u = 0; u < profile.Length; u++)
+
+                            //****code to map asset and corresponding alerts with associated detail into Dict Array
+
+                            string strasset = element.Attribute("Asset").Value.ToString();
+
+                            string strprofile = element.Attribute("Profile").Value.ToString();
+                            string[] profile = null;
+                            if (strprofile != "".Trim())
                             {
-                                ObservableCollection<tbl_clientprofiledetail_DBS_zeus> obj = GetActualProfileDetails(profile[u]);
-                                for (int j = 0; j < obj.Count; j++)
+                                profile = element.Attribute("Profile").Value.ToString().Split('|');
+                            }
+
+                            if (strasset == "ALL")
+                            {
+                                for (int u = 0; u < profile.Length; u++)
                                 {
-                                    string assetName = GetAssetName(obj[j].n_AssetNo, obj[j].Exchange);
-                                    Dictionary<string, Alerts> dictAlert = null;
-                                    dict.TryGetValue(assetName, out dictAlert);
-
-
-                                    if (dictAlert != null)
+                                    ObservableCollection<tbl_clientprofiledetail_DBS_zeus> obj = GetActualProfileDetails(profile[u]);
+                                    for (int j = 0; j < obj.Count; j++)
                                     {
-                                        Alerts objAlert = new Alerts();
-                                        objAlert.Name = specificationid.Attribute("Name").Value.ToString();
-                                        objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
-                                        objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
-                                        objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
-                                        objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
-                                        objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
-                                        objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
-                                        objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
-                                        objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
-                                        objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
-                                        objAlert.IsFired = false;
-                                        objAlert.Profile = profile.ToList();
-                                        if (!dictAlert.ContainsKey(objAlert.Name))
+                                        string assetName = GetAssetName(obj[j].n_AssetNo, obj[j].Exchange);
+                                        Dictionary<string, Alerts> dictAlert = null;
+                                        dict.TryGetValue(assetName, out dictAlert);
+
+
+                                        if (dictAlert != null)
                                         {
+                                            Alerts objAlert = new Alerts();
+                                            objAlert.Name = specificationid.Attribute("Name").Value.ToString();
+                                            objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
+                                            objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
+                                            objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
+                                            objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
+                                            objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
+                                            objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
+                                            objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
+                                            objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
+                                            objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
+                                            objAlert.IsFired = false;
+                                            objAlert.Profile = profile.ToList();
+                                            if (!dictAlert.ContainsKey(objAlert.Name))
+                                            {
+                                                dictAlert.Add(objAlert.Name, objAlert);
+                                            }
+
+                                        }
+                                        else
+                                        {
+                                            dictAlert = new Dictionary<string, Alerts>();
+
+                                            Alerts objAlert = new Alerts();
+                                            objAlert.Name = specificationid.Attribute("Name").Value.ToString();
+                                            objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
+                                            objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
+                                            objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
+                                            objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
+                                            objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
+                                            objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
+                                            objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
+                                            objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
+                                            objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
+                                            objAlert.IsFired = false;
+                                            objAlert.Profile = profile.ToList();
                                             dictAlert.Add(objAlert.Name, objAlert);
+
+                                            dict.Add(assetName, dictAlert);
+
                                         }
 
                                     }
-                                    else
-                                    {
-                                        dictAlert = new Dictionary<string, Alerts>();
+                                }
+                            }
+                            else if (strasset != "")
+                            {
 
+                                var Asset = element.Attribute("Asset").Value.ToString().Split('|');
+
+                                for (int a = 0; a < Asset.Length; a++)
+                                {
+                                    var assetName = Asset[a];
+                                    Dictionary<string, Alerts> dict1 = null;
+                                    dict.TryGetValue(assetName, out dict1);
+
+
+                                    if (dict1 != null)
+                                    {
                                         Alerts objAlert = new Alerts();
                                         objAlert.Name = specificationid.Attribute("Name").Value.ToString();
                                         objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
@@ -194,135 +232,25 @@ namespace AlertsSystem
                                         objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
                                         objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
                                         objAlert.IsFired = false;
-                                        objAlert.Profile = profile.ToList();
-                                        dictAlert.Add(objAlert.Name, objAlert);
-
-                                        dict.Add(assetName, dictAlert);
-
-                                    }
-
-                                }
-                            }
-                        }
-                        else if (strasset != "")
-                        {
-
-                            var Asset = element.Attribute("Asset").Value.ToString().Split('|');
-
-                            for (int a = 0; a < Asset.Length; a++)
-                            {
-                                var assetName = Asset[a];
-                                Dictionary<string, Alerts> dict1 = null;
-                                dict.TryGetValue(assetName, out dict1);
-
-
-                                if (dict1 != null)
-                                {
-                                    Alerts objAlert = new Alerts();
-                                    objAlert.Name = specificationid.Attribute("Name").Value.ToString();
-                                    objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
-                                    objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
-                                    objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
-                                    objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
-                                    objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
-                                    objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
-                                    objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
-                                    objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
-                                    objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
-                                    objAlert.IsFired = false;
-                                    if (profile != null)
-                                    {
-                                        objAlert.Profile = profile.ToList();
-                                    }
-                                    if (!dict1.ContainsKey(objAlert.Name))
-                                    {
-                                        dict1.Add(objAlert.Name, objAlert);
-                                    }
-
-                                }
-                                else
-                                {
-                                    dict1 = new Dictionary<string, Alerts>();
-
-                                    Alerts objAlert = new Alerts();
-                                    objAlert.Name = specificationid.Attribute("Name").Value.ToString();
-                                    objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
-                                    objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
-
-                                    objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
-                                    objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
-                                    objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
-                                    objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
-                                    objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
-                                    objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
-                                    objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
-                                    objAlert.IsFired = false;
-                                    if (profile != null)
-                                    {
-                                        objAlert.Profile = profile.ToList();
-                                    }
-                                    dict1.Add(objAlert.Name, objAlert);
-
-                                    dict.Add(assetName, dict1);
-
-                                }
-                            }
-                        }
-
-                        else if (strasset == "" && strprofile == "")
-                        {
-
-                            var Conditions = marketAlerts.Descendants("Conditions").ElementAt(0);
-                            var Conditionss = Conditions.Descendants();
-                            string conditionName = specificationid.Attribute("ConditionId").Value.ToString();
-                            var ConditionTemplate = Conditionss.Where(c => (c.Attribute("ID").Value.ToString()) == conditionName);
-                            List<string> assets = new List<string>();
-                            if (ConditionTemplate.Count() > 0)
-                            {
-                                string expression = ConditionTemplate.ElementAt(0).Attribute("Expression").Value.ToString();
-                                if (expression.Contains('{'))
-                                {
-                                    string[] fulpart = expression.Split('~');
-                                    for (int j = 0; j < fulpart.Length; j++)
-                                    {
-                                        string[] lastpart = fulpart[j].Split('{', '}');
-                                        if (lastpart.Length > 1)
+                                        if (profile != null)
                                         {
-                                            var a = lastpart[1].Trim();
-                                            assets.Add(a);
+                                            objAlert.Profile = profile.ToList();
                                         }
-                                    }
-                                }
-                                for (int u = 0; u < assets.Count; u++)
-                                {
-                                    if (dict.ContainsKey(assets[u].ToString().Trim()))
-                                    {
-                                        var dict1 = dict[assets[u].ToString().Trim()];
-                                        Alerts objAlert = new Alerts();
-                                        objAlert.Name = specificationid.Attribute("Name").Value.ToString();
-                                        objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
-                                        objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
-                                        objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
-                                        objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
-                                        objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
-                                        objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
-                                        objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
-                                        objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
-                                        objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
-                                        objAlert.IsFired = false;
                                         if (!dict1.ContainsKey(objAlert.Name))
                                         {
                                             dict1.Add(objAlert.Name, objAlert);
                                         }
+
                                     }
                                     else
                                     {
-                                        var dict1 = new Dictionary<string, Alerts>();
+                                        dict1 = new Dictionary<string, Alerts>();
 
                                         Alerts objAlert = new Alerts();
                                         objAlert.Name = specificationid.Attribute("Name").Value.ToString();
                                         objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
                                         objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
+
                                         objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
                                         objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
                                         objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
@@ -331,20 +259,98 @@ namespace AlertsSystem
                                         objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
                                         objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
                                         objAlert.IsFired = false;
+                                        if (profile != null)
+                                        {
+                                            objAlert.Profile = profile.ToList();
+                                        }
                                         dict1.Add(objAlert.Name, objAlert);
 
-                                        dict.Add(assets[u].ToString(), dict1);
+                                        dict.Add(assetName, dict1);
+
                                     }
                                 }
                             }
 
+                            else if (strasset == "" && strprofile == "")
+                            {
+
+                                var Conditions = marketAlerts.Descendants("Conditions").ElementAt(0);
+                                var Conditionss = Conditions.Descendants();
+                                string conditionName = specificationid.Attribute("ConditionId").Value.ToString();
+                                var ConditionTemplate = Conditionss.Where(c => (c.Attribute("ID").Value.ToString()) == conditionName);
+                                List<string> assets = new List<string>();
+                                if (ConditionTemplate.Count() > 0)
+                                {
+                                    string expression = ConditionTemplate.ElementAt(0).Attribute("Expression").Value.ToString();
+                                    if (expression.Contains('{'))
+                                    {
+                                        string[] fulpart = expression.Split('~');
+                                        for (int j = 0; j < fulpart.Length; j++)
+                                        {
+                                            string[] lastpart = fulpart[j].Split('{', '}');
+                                            if (lastpart.Length > 1)
+                                            {
+                                                var a = lastpart[1].Trim();
+                                                assets.Add(a);
+                                            }
+                                        }
+                                    }
+                                    for (int u = 0; u < assets.Count; u++)
+                                    {
+                                        if (dict.ContainsKey(assets[u].ToString().Trim()))
+                                        {
+                                            var dict1 = dict[assets[u].ToString().Trim()];
+                                            Alerts objAlert = new Alerts();
+                                            objAlert.Name = specificationid.Attribute("Name").Value.ToString();
+                                            objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
+                                            objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
+                                            objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
+                                            objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
+                                            objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
+                                            objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
+                                            objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
+                                            objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
+                                            objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
+                                            objAlert.IsFired = false;
+                                            if (!dict1.ContainsKey(objAlert.Name))
+                                            {
+                                                dict1.Add(objAlert.Name, objAlert);
+                                            }
+                                        }
+                                        else
+                                        {
+                                            var dict1 = new Dictionary<string, Alerts>();
+
+                                            Alerts objAlert = new Alerts();
+                                            objAlert.Name = specificationid.Attribute("Name").Value.ToString();
+                                            objAlert.ConditionId = specificationid.Attribute("ConditionId").Value.ToString();
+                                            objAlert.AlertSpecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString().Split('|').ToList();
+                                            objAlert.ReoccurenceFrequencyTime = Convert.ToDouble(specificationid.Attribute("ReOccurenceFrequencyTime").Value);
+                                            objAlert.NotificationTime = Convert.ToInt32(specificationid.Attribute("NotificationTime").Value);
+                                            objAlert.Priority = specificationid.Attribute("Priority").Value.ToString();
+                                            objAlert.Message = specificationid.Attribute("AlertMessage").Value.ToString();
+                                            objAlert.alertAssignmentId = specificationid.Attribute("AlertAssignmentId").Value.ToString();
+                                            objAlert.IsGridBased = Convert.ToBoolean(specificationid.Attribute("IsGridType").Value);
+                                            objAlert.Isactive = Convert.ToBoolean(specificationid.Attribute("IsActive").Value);
+                                            objAlert.IsFired = false;
+                                            dict1.Add(objAlert.Name, objAlert);
+
+                                            dict.Add(assets[u].ToString(), dict1);
+                                        }
+                                    }
+                                }
+
+
+                            }
+
+
 
                         }
 
-
-
                     }
-
+                    catch
+                    {
+                    }
                 }
             }
             catch

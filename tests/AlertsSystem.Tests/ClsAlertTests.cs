@@ -32,6 +32,8 @@ namespace AlertsSystem.Tests
         [Fact]
         public void LoadsEachKindOfSpecificationUnderItsAssets()
         {
+            // the malformed first alert is skipped, the ones after it still load
+            Assert.DoesNotContain("Broken", clsAlert.DictAlerts["NIFTY"].Keys);
             Assert.Contains("Above100", clsAlert.DictAlerts["NIFTY"].Keys);
             Assert.Contains("Above100", clsAlert.DictAlerts["SBIN"].Keys);
             // Asset="ALL": only the assets of the current user's profile rows
@@ -83,7 +85,7 @@ namespace AlertsSystem.Tests
         public void AddEntryAlertDictionaryEntersOrReplacesAnAlertInactive()
         {
             var xml = XElement.Load(ZestFolder.AlertXmlPath);
-            var added = new XElement(xml.Element("Alerts").Elements().First());
+            var added = new XElement(xml.Element("Alerts").Elements().First(a => (string)a.Attribute("Name") == "Above100"));
             added.SetAttributeValue("Name", "Added");
             added.SetAttributeValue("AlertSpecificationIds", "9");
             xml.Element("Alerts").Add(added);

@@ -46,6 +46,7 @@ namespace AlertsSystem.Tests
     <Condition ID=""3"" Expression=""#LTP#~&lt;~10"" />
   </Conditions>
   <Alerts>
+    <Alert Name=""Broken"" ConditionId=""1"" AlertSpecificationIds=""1"" />
     <Alert Name=""Above100"" ConditionId=""1"" AlertSpecificationIds=""1"" ReOccurenceFrequencyTime=""5"" NotificationTime=""10"" Priority=""High"" AlertMessage=""over 100"" AlertAssignmentId=""1"" IsGridType=""false"" IsActive=""true"" />
     <Alert Name=""ProfileAlert"" ConditionId=""3"" AlertSpecificationIds=""2"" ReOccurenceFrequencyTime=""5"" NotificationTime=""10"" Priority=""Low"" AlertMessage=""under 10"" AlertAssignmentId=""2"" IsGridType=""true"" IsActive=""true"" />
     <Alert Name=""Spread"" ConditionId=""2"" AlertSpecificationIds=""3"" ReOccurenceFrequencyTime=""5"" NotificationTime=""10"" Priority=""High"" AlertMessage=""gold over silver"" AlertAssignmentId=""1"" IsGridType=""false"" IsActive=""true"" />
