@@ -35,11 +35,10 @@ namespace AlertsSystem
 
             if (FilterCondition != null)
             {
-                if (AlertsSystem.FilterClassUtility.newFilterResultEvent != null)
+                if (newFilterResultEvent != null)
                 {
-                    bool bResult= false;
-                    bResult = EvaluateCondition(objMarketData);
-                    AlertsSystem.FilterClassUtility.newFilterResultEvent(objMarketData, bResult);
+                    bool bResult = EvaluateCondition(objMarketData);
+                    newFilterResultEvent(objMarketData, bResult);
                    
 
                 }
@@ -106,7 +105,6 @@ namespace AlertsSystem
                                         {
                                             string PropArrName = strChildArr[index].Remove(strChildArr[index].IndexOf("["));
                                             object objPropArr = refValue.GetType().GetProperty(PropArrName).GetValue(refValue, null);
-                                            PropertyInfo oopobj = refValue.GetType().GetProperty(PropArrName);
                                             object[] arroopobjlst = { 0 };
                                             refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arroopobjlst);
                                         }
@@ -149,7 +147,6 @@ namespace AlertsSystem
                                 {
                                     string PropArrName = strChildArr[index].Remove(strChildArr[index].IndexOf("["));
                                     object objPropArr = refValue.GetType().GetProperty(PropArrName.Trim()).GetValue(refValue, null);
-                                    PropertyInfo oopobj = refValue.GetType().GetProperty(PropArrName.Trim());
                                     object[] arroopobjlst = { 0 };
                                     if (Convert.ToInt32(objPropArr.GetType().GetProperty("Count").GetValue(objPropArr, null)) > 0)
                                         refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arroopobjlst);

@@ -59,9 +59,8 @@ namespace AlertsSystem
         /// <returns>returns true if new item is addedl</returns>
         public bool WaitOne()
         {
-            bool blnWait = false;
             m_priv_bQueueIsWaiting = true;
-            blnWait = m_priv_oMarketDataQueueLock.WaitOne();
+            bool blnWait = m_priv_oMarketDataQueueLock.WaitOne();
             m_priv_bQueueIsWaiting = false;
             return blnWait;
         }

@@ -122,7 +122,6 @@ namespace AlertsSystem
                 var alertss = alerts.Descendants();
 
                 var alertspecification = marketAlerts.Descendants("AlertSpecifications");
-                var alertassignment = marketAlerts.Descendants("AlertAssignments");
 
                 for (int i = 0; i < alertss.Count(); i++)
                 {
@@ -142,7 +141,7 @@ namespace AlertsSystem
 
                             string strprofile = element.Attribute("Profile").Value.ToString();
                             string[] profile = null;
-                            if (strprofile != "".Trim())
+                            if (strprofile != "")
                             {
                                 profile = element.Attribute("Profile").Value.ToString().Split('|');
                             }
@@ -374,7 +373,6 @@ namespace AlertsSystem
         {
             if (objAlert.Reoccuracetime.AddMinutes(objAlert.ReoccurenceFrequencyTime) < DateTime.Now)
             {
-                string strconditionname = objAlert.ConditionId;
                 var conditions = marketAlerts.Descendants("Conditions").ElementAt(0);
                 var conditionss = conditions.Descendants();
                 var ConditionTemplate = conditionss.Where(c => (c.Attribute("ID").Value.ToString()) == objAlert.ConditionId).ElementAt(0);
@@ -395,7 +393,7 @@ namespace AlertsSystem
                         {
 
 
-                            string s = lastpart[0].Replace('#', ' ').Replace('#', ' ').Trim();
+                            string s = lastpart[0].Replace('#', ' ').Trim();
                             string[] s1 = s.Split('.');
 
                             object l = objasset;
@@ -408,7 +406,6 @@ namespace AlertsSystem
                                 {
                                     string l1 = s1[i].Remove(s1[i].IndexOf("["));
                                     var l2 = l.GetType().GetProperty(l1).GetValue(l, null);
-                                    var prp = l.GetType().GetProperty(l1);
                                     object[] myobjec = { 0 };
                                     l = l2.GetType().GetProperty("Item").GetValue(l2, myobjec);
                                 }
@@ -453,7 +450,6 @@ namespace AlertsSystem
                             {
                                 string l1 = s1[i].Remove(s1[i].IndexOf("["));
                                 var l2 = l.GetType().GetProperty(l1).GetValue(l, null);
-                                var prp = l.GetType().GetProperty(l1);
                                 object[] myobjec = { 0 };
                                 l = l2.GetType().GetProperty("Item").GetValue(l2, myobjec);
                             }
@@ -511,8 +507,6 @@ namespace AlertsSystem
         {
             return obj.GetType().GetProperty(name).GetValue(obj, null);
         }
-
-        delegate void delAddOc();
 
         private static void FireAction(Alerts objalert, object objmarketData)
         {
@@ -697,10 +691,8 @@ namespace AlertsSystem
             var alerts = marketAlerts.Descendants("Alerts").ElementAt(0);
             var alertss = alerts.Descendants().Where(c => c.Attribute("Name").Value.ToString().Trim() == strAlertName.Trim()).ElementAt(0);
             var alertspecification = marketAlerts.Descendants("AlertSpecifications");
-            var alertassignment = marketAlerts.Descendants("AlertAssignments");
 
-            var specificationid = alertss;
-            string strspecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString();
+            string strspecificationId = alertss.Attribute("AlertSpecificationIds").Value.ToString();
             var x = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
             if (x.Count() > 0)
             {
