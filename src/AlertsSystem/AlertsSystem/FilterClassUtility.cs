@@ -73,24 +73,24 @@ namespace AlertsSystem
              
                 object objAssetMaster = MarketUpdate.GetType().GetProperty("vw_assetmaster_DBS_zeus").GetValue(MarketUpdate, null);
 
-                string intcurrentAssetNo = objAssetMaster.GetType().GetProperty("AssetDescriptor").GetValue(objAssetMaster, null).ToString();
+                string strCurrentAsset = objAssetMaster.GetType().GetProperty("AssetDescriptor").GetValue(objAssetMaster, null).ToString();
 
 
                string strText = FilterCondition;
-                string[] strConditionPart1 = strText.Split('~');
+                string[] strConditionParts = strText.Split('~');
                 string strActualCondition = "";
                
-                for (int intcounter = 0; intcounter < strConditionPart1.Length; intcounter++)
+                for (int intcounter = 0; intcounter < strConditionParts.Length; intcounter++)
                 {
-                    string strSubCondition = strConditionPart1[intcounter];
+                    string strSubCondition = strConditionParts[intcounter];
                     string[] strconditionProp = strSubCondition.Split('{', '}');
 
                     if (strconditionProp.Length > 1)
                     {
-                        string strAssetno = strconditionProp[1].Trim();
-                        if (intcurrentAssetNo.Trim() == strAssetno)
+                        string strAsset = strconditionProp[1].Trim();
+                        if (strCurrentAsset.Trim() == strAsset)
                         {
-                            if (clsAlert.DictAsset.ContainsKey(strAssetno))
+                            if (clsAlert.DictAsset.ContainsKey(strAsset))
                             {
 
                                 object oData = MarketUpdate;
@@ -105,8 +105,8 @@ namespace AlertsSystem
                                         {
                                             string PropArrName = strChildArr[index].Remove(strChildArr[index].IndexOf("["));
                                             object objPropArr = refValue.GetType().GetProperty(PropArrName).GetValue(refValue, null);
-                                            object[] arroopobjlst = { 0 };
-                                            refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arroopobjlst);
+                                            object[] arrItemIndex = { 0 };
+                                            refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arrItemIndex);
                                         }
                                         else
                                         {
@@ -135,10 +135,10 @@ namespace AlertsSystem
                     else
                     {
 
-                        if (strConditionPart1[intcounter].Trim().StartsWith("#") && strConditionPart1[intcounter].Trim().EndsWith("#"))
+                        if (strConditionParts[intcounter].Trim().StartsWith("#") && strConditionParts[intcounter].Trim().EndsWith("#"))
                         {
 
-                            string strPropArr = strConditionPart1[intcounter].Replace('#', ' ');
+                            string strPropArr = strConditionParts[intcounter].Replace('#', ' ');
                             string[] strChildArr = strPropArr.Split('.');
                             object refValue = MarketUpdate;
                             for (int index = 0; index < strChildArr.Length; index++)
@@ -147,9 +147,9 @@ namespace AlertsSystem
                                 {
                                     string PropArrName = strChildArr[index].Remove(strChildArr[index].IndexOf("["));
                                     object objPropArr = refValue.GetType().GetProperty(PropArrName.Trim()).GetValue(refValue, null);
-                                    object[] arroopobjlst = { 0 };
+                                    object[] arrItemIndex = { 0 };
                                     if (Convert.ToInt32(objPropArr.GetType().GetProperty("Count").GetValue(objPropArr, null)) > 0)
-                                        refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arroopobjlst);
+                                        refValue = objPropArr.GetType().GetProperty("Item").GetValue(objPropArr, arrItemIndex);
                                 }
                                 else
                                 {
@@ -173,7 +173,7 @@ namespace AlertsSystem
                         }
                         else
                         {
-                            strActualCondition = strActualCondition + strConditionPart1[intcounter];
+                            strActualCondition = strActualCondition + strConditionParts[intcounter];
                         }
 
                     }

@@ -57,8 +57,8 @@ namespace AlertsSystem
             for (int i = 0; i < ConditionTemplate.Count(); i++)
             {
 
-                var templatename = ConditionTemplate.ElementAt(i);
-                string expression = templatename.Attribute("Expression").Value.ToString();
+                var template = ConditionTemplate.ElementAt(i);
+                string expression = template.Attribute("Expression").Value.ToString();
                 string[] fulpart = expression.Split('~');
                 for (int j = 0; j < fulpart.Length; j++)
                 {
@@ -67,10 +67,10 @@ namespace AlertsSystem
                         string[] lastpart = fulpart[j].Split('{', '}');
                         if (lastpart.Length > 0)
                         {
-                            var a = lastpart[1].Trim();
-                            if (!_dictAsset.ContainsKey(a))
+                            var asset = lastpart[1].Trim();
+                            if (!_dictAsset.ContainsKey(asset))
                             {
-                                _dictAsset.Add(a, null);
+                                _dictAsset.Add(asset, null);
                             }
                         }
 
@@ -129,10 +129,10 @@ namespace AlertsSystem
                     {
                         var specificationid = alertss.ElementAt(i);
                         string strspecificationId = specificationid.Attribute("AlertSpecificationIds").Value.ToString();
-                        var x = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
-                        if (x.Count() > 0)
+                        var specifications = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
+                        if (specifications.Count() > 0)
                         {
-                            var element = x.ElementAt(0);
+                            var element = specifications.ElementAt(0);
 
 
                             //****code to map asset and corresponding alerts with associated detail into Dict Array
@@ -289,8 +289,8 @@ namespace AlertsSystem
                                             string[] lastpart = fulpart[j].Split('{', '}');
                                             if (lastpart.Length > 1)
                                             {
-                                                var a = lastpart[1].Trim();
-                                                assets.Add(a);
+                                                var asset = lastpart[1].Trim();
+                                                assets.Add(asset);
                                             }
                                         }
                                     }
@@ -386,46 +386,46 @@ namespace AlertsSystem
                     string[] lastpart = fulpart[j].Split('{', '}');
                     if (lastpart.Length > 1)
                     {
-                        var a = lastpart[1].Trim();
+                        var asset = lastpart[1].Trim();
                         object objasset = null;
-                        DictAsset.TryGetValue(a, out objasset);
+                        DictAsset.TryGetValue(asset, out objasset);
                         if (objasset != null)
                         {
 
 
-                            string s = lastpart[0].Replace('#', ' ').Trim();
-                            string[] s1 = s.Split('.');
+                            string propertyPath = lastpart[0].Replace('#', ' ').Trim();
+                            string[] properties = propertyPath.Split('.');
 
-                            object l = objasset;
+                            object value = objasset;
 
 
 
-                            for (int i = 0; i < s1.Length; i++)
+                            for (int i = 0; i < properties.Length; i++)
                             {
-                                if (s1[i].Contains("["))
+                                if (properties[i].Contains("["))
                                 {
-                                    string l1 = s1[i].Remove(s1[i].IndexOf("["));
-                                    var l2 = l.GetType().GetProperty(l1).GetValue(l, null);
-                                    object[] myobjec = { 0 };
-                                    l = l2.GetType().GetProperty("Item").GetValue(l2, myobjec);
+                                    string propertyName = properties[i].Remove(properties[i].IndexOf("["));
+                                    var collection = value.GetType().GetProperty(propertyName).GetValue(value, null);
+                                    object[] itemIndex = { 0 };
+                                    value = collection.GetType().GetProperty("Item").GetValue(collection, itemIndex);
                                 }
                                 else
                                 {
 
-                                    l = GetPropertyValue(s1[i], l);
+                                    value = GetPropertyValue(properties[i], value);
                                 }
                             }
 
 
 
 
-                            if (l.GetType() == typeof(string))
+                            if (value.GetType() == typeof(string))
                             {
-                                expressioncondition = expressioncondition + '"' + l.ToString() + '"' + " ";
+                                expressioncondition = expressioncondition + '"' + value.ToString() + '"' + " ";
                             }
                             else
                             {
-                                expressioncondition = expressioncondition + l.ToString() + " ";
+                                expressioncondition = expressioncondition + value.ToString() + " ";
                             }
 
 
@@ -438,35 +438,35 @@ namespace AlertsSystem
 
                     else if (fulpart[j].Trim().StartsWith("#") && fulpart[j].Trim().EndsWith("#"))
                     {
-                        string s = fulpart[j].Replace('#', ' ').Trim();
-                        string[] s1 = s.Split('.');
+                        string propertyPath = fulpart[j].Replace('#', ' ').Trim();
+                        string[] properties = propertyPath.Split('.');
 
-                        object l = objdata;
+                        object value = objdata;
 
 
-                        for (int i = 0; i < s1.Length; i++)
+                        for (int i = 0; i < properties.Length; i++)
                         {
-                            if (s1[i].Contains("["))
+                            if (properties[i].Contains("["))
                             {
-                                string l1 = s1[i].Remove(s1[i].IndexOf("["));
-                                var l2 = l.GetType().GetProperty(l1).GetValue(l, null);
-                                object[] myobjec = { 0 };
-                                l = l2.GetType().GetProperty("Item").GetValue(l2, myobjec);
+                                string propertyName = properties[i].Remove(properties[i].IndexOf("["));
+                                var collection = value.GetType().GetProperty(propertyName).GetValue(value, null);
+                                object[] itemIndex = { 0 };
+                                value = collection.GetType().GetProperty("Item").GetValue(collection, itemIndex);
                             }
                             else
                             {
 
-                                l = GetPropertyValue(s1[i], l);
+                                value = GetPropertyValue(properties[i], value);
                             }
                         }
 
-                        if (l.GetType() == typeof(string))
+                        if (value.GetType() == typeof(string))
                         {
-                            expressioncondition = expressioncondition + '"' + l.ToString() + '"' + " ";
+                            expressioncondition = expressioncondition + '"' + value.ToString() + '"' + " ";
                         }
                         else
                         {
-                            expressioncondition = expressioncondition + l.ToString() + " ";
+                            expressioncondition = expressioncondition + value.ToString() + " ";
                         }
 
                     }
@@ -513,9 +513,9 @@ namespace AlertsSystem
             try
             {
 
-                var x = objmarketData.GetType().GetProperty("vw_assetmaster_DBS_zeus").GetValue(objmarketData, null);
+                var assetMaster = objmarketData.GetType().GetProperty("vw_assetmaster_DBS_zeus").GetValue(objmarketData, null);
 
-                string AssetNameString = x.GetType().GetProperty("AssetDescriptor").GetValue(x, null).ToString();
+                string AssetNameString = assetMaster.GetType().GetProperty("AssetDescriptor").GetValue(assetMaster, null).ToString();
 
                 var alertSpecifications = marketAlerts.Descendants("AlertSpecifications").ElementAt(0);
                 var alertSpecificationss = alertSpecifications.Descendants();
@@ -542,10 +542,10 @@ namespace AlertsSystem
                     var alertAssignments = alertAssignment.Descendants("AlertAssignment");
                     var alertAssignmentElement = alertAssignments.Where(c => c.Attribute("ID").Value.ToString() == strAlertassigmentId).ElementAt(0);
 
-                    var AlertAssignmenstatus = alertAssignmentElement.Descendants();
-                    for (int j = 0; j < AlertAssignmenstatus.Count(); j++)
+                    var assignmentItems = alertAssignmentElement.Descendants();
+                    for (int j = 0; j < assignmentItems.Count(); j++)
                     {
-                        string[] strActionId = AlertAssignmenstatus.ElementAt(j).Attribute("ActionID").Value.ToString().Split('|');
+                        string[] strActionId = assignmentItems.ElementAt(j).Attribute("ActionID").Value.ToString().Split('|');
                         for (int k = 0; k < strActionId.Length; k++)
                         {
                             try
@@ -554,8 +554,8 @@ namespace AlertsSystem
                                 var alertActions = alertAction.Descendants();
                                 var alertActionElement = alertActions.Where(c => c.Attribute("Id").Value.ToString() == strActionId[k]).ElementAt(0);
                                 string type = alertActionElement.Attribute("Type").Value.ToString();
-                                if (AlertAssignmenstatus.ElementAt(j).Attribute("Message") != null && AlertAssignmenstatus.ElementAt(j).Attribute("Message").Value != null)
-                                    obj.sz_AssetDescriptor = AlertAssignmenstatus.ElementAt(j).Attribute("Message").Value.ToString();
+                                if (assignmentItems.ElementAt(j).Attribute("Message") != null && assignmentItems.ElementAt(j).Attribute("Message").Value != null)
+                                    obj.sz_AssetDescriptor = assignmentItems.ElementAt(j).Attribute("Message").Value.ToString();
                                 switch (type)
                                 {
 
@@ -563,16 +563,16 @@ namespace AlertsSystem
 
 
                                         {
-                                            string message = AlertAssignmenstatus.ElementAt(j).Attribute("Message").Value.ToString();
-                                            string title = AlertAssignmenstatus.ElementAt(j).Attribute("Title").Value.ToString();
+                                            string message = assignmentItems.ElementAt(j).Attribute("Message").Value.ToString();
+                                            string title = assignmentItems.ElementAt(j).Attribute("Title").Value.ToString();
                                             string[] funargs = { type, title, message };
                                             FireAlertsEvent(funargs, objmarketData, objalert);
                                             break;
                                         }
                                     case "Desktop Message":
                                         {
-                                            string message = AlertAssignmenstatus.ElementAt(j).Attribute("Message").Value.ToString();
-                                            string title = AlertAssignmenstatus.ElementAt(j).Attribute("Title").Value.ToString();
+                                            string message = assignmentItems.ElementAt(j).Attribute("Message").Value.ToString();
+                                            string title = assignmentItems.ElementAt(j).Attribute("Title").Value.ToString();
                                             string[] funargs = { type, title, message };
 
                                             FireAlertsEvent(funargs, objmarketData, objalert);
@@ -580,15 +580,15 @@ namespace AlertsSystem
                                         }
                                     case "Ballon Message":
                                         {
-                                            string message = AlertAssignmenstatus.ElementAt(j).Attribute("Message").Value.ToString();
-                                            string title = AlertAssignmenstatus.ElementAt(j).Attribute("Title").Value.ToString();
+                                            string message = assignmentItems.ElementAt(j).Attribute("Message").Value.ToString();
+                                            string title = assignmentItems.ElementAt(j).Attribute("Title").Value.ToString();
                                             string[] funargs = { type, title, message };
                                             FireAlertsEvent(funargs, objmarketData, objalert);
                                             break;
                                         }
                                     case "Audio":
                                         {
-                                            string source = AlertAssignmenstatus.ElementAt(j).Attribute("SourceFileURL").Value.ToString();
+                                            string source = assignmentItems.ElementAt(j).Attribute("SourceFileURL").Value.ToString();
                                             string[] funargs = { type, source };
                                             FireAlertsEvent(funargs, objmarketData, objalert);
                                      
@@ -596,7 +596,7 @@ namespace AlertsSystem
                                         }
                                     case "GridType":
                                         {
-                                            string SettingName = AlertAssignmenstatus.ElementAt(j).Attribute("SettingName").Value.ToString();
+                                            string SettingName = assignmentItems.ElementAt(j).Attribute("SettingName").Value.ToString();
                                             
                                           
                                             GridLevelAlertEvent(objmarketData, SettingName, objalert, 0);
@@ -627,16 +627,16 @@ namespace AlertsSystem
 
         public static void CheckAlert(object[] objmarketData)
         {
-            string contentpath = objmarketData[0].GetType().GetProperty(objmarketData[1].ToString()).GetValue(objmarketData[0], null).GetType().GetProperty(objmarketData[2].ToString()).GetValue(objmarketData[0].GetType().GetProperty(objmarketData[1].ToString()).GetValue(objmarketData[0], null), null).ToString();
+            string assetName = objmarketData[0].GetType().GetProperty(objmarketData[1].ToString()).GetValue(objmarketData[0], null).GetType().GetProperty(objmarketData[2].ToString()).GetValue(objmarketData[0].GetType().GetProperty(objmarketData[1].ToString()).GetValue(objmarketData[0], null), null).ToString();
 
-            if (DictAsset.ContainsKey(contentpath.Trim()))
+            if (DictAsset.ContainsKey(assetName.Trim()))
             {
-                DictAsset[contentpath] = objmarketData[0];
+                DictAsset[assetName] = objmarketData[0];
 
             }
 
             Dictionary<string, Alerts> Alert = null;
-            DictAlerts.TryGetValue(contentpath, out Alert);
+            DictAlerts.TryGetValue(assetName, out Alert);
 
             if (Alert != null)
             {
@@ -693,10 +693,10 @@ namespace AlertsSystem
             var alertspecification = marketAlerts.Descendants("AlertSpecifications");
 
             string strspecificationId = alertss.Attribute("AlertSpecificationIds").Value.ToString();
-            var x = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
-            if (x.Count() > 0)
+            var specifications = alertspecification.Descendants().Where(c => c.Attribute("ID").Value.ToString() == strspecificationId);
+            if (specifications.Count() > 0)
             {
-                var element = x.ElementAt(0);
+                var element = specifications.ElementAt(0);
 
 
                 //****code to map asset and corresponding alerts with associated detail into Dict Array
@@ -846,8 +846,8 @@ namespace AlertsSystem
                                 string[] lastpart = fulpart[j].Split('{', '}');
                                 if (lastpart.Length > 1)
                                 {
-                                    var a = lastpart[1].Trim();
-                                    assets.Add(a);
+                                    var asset = lastpart[1].Trim();
+                                    assets.Add(asset);
                                 }
                             }
                         }
