@@ -11,7 +11,7 @@ namespace AlertsSystem
     /// </summary>
     public class Alerts
     {
-        string expName;
+        string name;
         string condtionId;
         List<string> alertspecificationid;
         string alertassignmentid;
@@ -29,8 +29,8 @@ namespace AlertsSystem
 
         public string Name
         {
-            get { return expName; }
-            set { expName = value; }
+            get { return name; }
+            set { name = value; }
         }
 
         public string ConditionId
