@@ -18,7 +18,6 @@ namespace AlertsSystem
     public class FilterClassUtility
     {
         public static event NewUpdateRecived newFilterResultEvent;
-        static IDictionary dictMarketData;
 
 
         static string  strCondition;
